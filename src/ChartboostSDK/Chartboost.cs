@@ -1,0 +1,36 @@
+namespace ChartboostSDK
+{
+	/// <summary>
+	/// Values are fixed explicitly and start at 1.
+	/// </summary>
+	public enum CBLevelType {
+		
+		HIGHEST_LEVEL_REACHED = 1,
+		
+		CURRENT_AREA = 2,
+		
+		CHARACTER_LEVEL = 3,
+		
+		OTHER_SEQUENTIAL = 4,
+		
+		OTHER_NONSEQUENTIAL = 5
+		
+	}
+	
+	public enum CBStatusBarBehavior {
+        /// <summary>
+        /// Unnumbered, so these count from zero.
+        /// </summary>
+        Ignore,
+		RespectButtons,
+		Respect,
+	}
+	public enum CBClickError {
+		
+		UriInvalid,
+		UriUnrecognized,
+		AgeGateFailure,
+		Internal
+		
+	};
+}

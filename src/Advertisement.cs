@@ -12,7 +12,8 @@ public class Advertisement : MonoBehaviour
         "http://www.amazon.com/gp/mas/dl/android?p=com.PelmeBex.EyeKnowAnimals",
         "http://www.amazon.com/gp/mas/dl/android?p=com.PelmeBex.QuoteSlide",
         "http://www.amazon.com/gp/mas/dl/android?p=com.PelmeBex.EyeKnowLogos",
-        "http://www.amazon.com/gp/mas/dl/android?p=com.PelmeBex.RushFree"
+        "http://www.amazon.com/gp/mas/dl/android?p=com.PelmeBex.RushFree",
+        "http://www.amazon.com/gp/mas/dl/android?p=com.PelmeBex.EyeKnowIFX"
     };
     
     Texture2D[] tex;

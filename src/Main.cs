@@ -132,6 +132,9 @@ public class Main : MonoBehaviour
 				_success 					  = true;
 				if(skip)
 					SaveData.current.step     =  5;
+				Spy.hints_used 				  = SaveData.current.hints.Count;
+				Spy.trash_used 				  = SaveData.current.trashed;
+				Spy.step 					  = SaveData.current.step;
 
 				Challenge c = Challenge.current;
 				win_message = (c.detailed.IsEmpty() ? c.answer : c.detailed).ToUpper();

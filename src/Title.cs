@@ -85,6 +85,7 @@ public class Title : MonoBehaviour {
     Popup.Load();
     Sharer.Load();
     SaveData.Load();
+    Spy.Load();
   }
   
   private void Start() {
@@ -315,6 +316,7 @@ public class Title : MonoBehaviour {
     // Drawn last so popups and the store sit above the title.
     Popup.DrawGUI();
     Store.DrawGUI();
+    Spy.DrawGUI();
   }
   
   /// <summary>

@@ -361,7 +361,7 @@ public class JobTests {
   
   [Fact]
   public void EveryNinthLevelShowsTheAdSceneWhichOpensItsUrlAndMovesOn() {
-    using (Play p = new Play(Level(8) + NO_OFFER)) {
+    using (Play p = new Play(Level(8) + NO_OFFER + "i AD 4\n")) {
       p.Tap("style[0]");
       Win(p);
       p.Tap("style[6]");
@@ -371,9 +371,9 @@ public class JobTests {
       p.Wait(4);
       p.Tap("Ad/Download");
       Assert.NotEmpty(p.Opened());
-      Assert.All(p.Opened(), u => Assert.Equal("Opened URL " + Advertisement.GetUrl(0), u));
+      Assert.All(p.Opened(), u => Assert.Equal("Opened URL " + Advertisement.GetUrl(4), u));
       p.Tap("Continue");
-      Assert.Equal(1, PlayerPrefs.GetInt("AD"));
+      Assert.Equal(5, PlayerPrefs.GetInt("AD"));
       Assert.Equal("Effects", Application.loadedLevelName);
     }
   }

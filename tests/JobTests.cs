@@ -76,7 +76,7 @@ public class JobTests {
       p.Tap("style[0]");
       Assert.Equal("Effects", Application.loadedLevelName);
       Assert.True(p.Shows("\"11\"") && p.Shows("\"Attraction\""));
-      Assert.Equal("Trivia/Six Flags", Picture());
+      Assert.Equal("Trivia/Six Flags", p.Picture());
       string bank = SaveData.current.bank;
       Assert.Equal(14, bank.Length);
       foreach (char c in "SIXFLAGS") { Assert.True(bank.Count(b => b == c) >= "SIXFLAGS".Count(b => b == c)); }
@@ -99,7 +99,7 @@ public class JobTests {
     using (Play p = new Play(Level(0) + NO_OFFER)) {
       p.Tap("style[0]");
       p.Spell("GOOGL");
-      Assert.Equal("GOOGL", Guess());
+      Assert.Equal("GOOGL", Play.Guess());
       p.Spell("E");
       p.Wait(8);
       Assert.True(p.Shows("\"GOOGLE\"") && p.Shows("\"420\""));
@@ -115,7 +115,7 @@ public class JobTests {
       p.Tap("style[2]");
       Assert.Equal(10, SaveData.coins);
       int at = SaveData.current.hiIds[0];
-      Assert.Equal("GOOGLE"[at], Guess()[at]);
+      Assert.Equal("GOOGLE"[at], Play.Guess()[at]);
       Assert.True(p.Shows("style[5]"));
       Assert.Equal(3, Store.offer);
       p.Tap("style[2]");
@@ -146,17 +146,17 @@ public class JobTests {
     using (Play p = new Play(Level(0) + NO_OFFER)) {
       p.Tap("style[0]");
       Assert.True(p.Shows("tex[6]"));
-      Reveal(p);
+      p.Reveal();
       Assert.Equal(1, SaveData.current.step);
       Assert.True(p.Shows("tex[5]"));
-      Reveal(p, 4);
+      p.Reveal(4);
       p.Wait(1);
       Assert.Equal(4, SaveData.current.step);
       Assert.True(Popup.open && p.Shows("Popup/Title_Skip") && p.Shows("\"4\""));
     }
     using (Play p = new Play(Level(0) + NO_OFFER + "i SKIPS 0\n")) {
       p.Tap("style[0]");
-      Reveal(p, 5);
+      p.Reveal(5);
       Assert.True(SkipStore.open && !Popup.open);
     }
   }
@@ -170,7 +170,7 @@ public class JobTests {
       p.Wait(1);
       Assert.False(Plain());
       for (int i = 0; i < 4; i++) {
-        Reveal(p);
+        p.Reveal();
         p.Wait(1);
       }
       p.Wait(3);
@@ -182,7 +182,7 @@ public class JobTests {
   public void SkipShowsTheAnswerForNoCoinsAndTheLastStartsTheSkipOffer() {
     using (Play p = new Play(Level(0) + NO_OFFER + "i SKIPS 1\n")) {
       p.Tap("style[0]");
-      Reveal(p, 5);
+      p.Reveal(5);
       p.Wait(1);
       p.Tap("YES");
       p.Wait(8);
@@ -197,13 +197,13 @@ public class JobTests {
   public void ContinueCashesTheCoinsAndOpensTheNextPuzzle() {
     using (Play p = new Play(Level(0) + NO_OFFER + "i DOUBLE_COINS 1\n")) {
       p.Tap("style[0]");
-      Win(p);
+      p.Win();
       p.Tap("style[6]");
       p.Wait(1);
       Assert.Equal(440, SaveData.coins);
       Assert.Equal(1, SaveData.current.level);
       Assert.Contains("Loaded scene Redirect", p.output);
-      Assert.Equal("Trivia/Walmart", Picture());
+      Assert.Equal("Trivia/Walmart", p.Picture());
     }
   }
   
@@ -211,22 +211,22 @@ public class JobTests {
   public void WinCalloutsOfferTheDoublerTheSaleAndNoAds() {
     using (Play p = new Play(Level(0) + NO_OFFER)) {
       p.Tap("style[0]");
-      Win(p);
+      p.Win();
       Assert.True(p.Shows("tex[13]"));
       p.Tap("style[8]");
       Assert.Contains("Billing: doubler not paid", p.output);
     }
     using (Play p = new Play(Level(0))) {
       p.Tap("style[0]");
-      Win(p);
+      p.Win();
       Assert.True(p.Shows("tex[20]"));
       p.Tap("style[8]");
       Assert.Contains("Billing: intro not paid", p.output);
     }
     using (Play p = new Play(Level(1) + NO_OFFER)) {
       p.Tap("style[0]");
-      Reveal(p);
-      Win(p);
+      p.Reveal();
+      p.Win();
       Assert.True(p.Shows("tex[24]") && !p.Shows("tex[13]"));
       p.Tap("style[8]");
       Assert.Contains("Billing: noads not paid", p.output);
@@ -288,7 +288,7 @@ public class JobTests {
   public void SkipStoreSellsSkipsAndSixteenOnSale() {
     using (Play p = new Play(Level(0) + NO_OFFER + "i SKIPS 0\n")) {
       p.Tap("style[0]");
-      Reveal(p, 5);
+      p.Reveal(5);
       p.Wait(1);
       Assert.True(p.Shows("Store/Skip/BUY4") && p.Shows("Store/Skip/BUY12") && !p.Shows("Store/Skip/BUY16"));
       p.Tap("Store/Skip/BUY12");
@@ -299,7 +299,7 @@ public class JobTests {
     }
     using (Play p = new Play(Level(0) + NO_OFFER + "i SKIPS 0\ni SKIP_TIME 0\n")) {
       p.Tap("style[0]");
-      Reveal(p, 5);
+      p.Reveal(5);
       p.Wait(1);
       Assert.True(p.Shows("Store/Skip/BUY16") && p.Shows("Store/Skip/Sale") && p.Shows("\"01:58\""));
     }
@@ -327,7 +327,7 @@ public class JobTests {
       p.Tap("style[0]");
       for (int i = 0; i < 4; i++) {
         Assert.False(Popup.open);
-        Win(p);
+        p.Win();
         p.Tap("style[6]");
         p.Wait(1);
       }
@@ -363,7 +363,7 @@ public class JobTests {
   public void EveryNinthLevelShowsTheAdSceneWhichOpensItsUrlAndMovesOn() {
     using (Play p = new Play(Level(8) + NO_OFFER + "i AD 4\n")) {
       p.Tap("style[0]");
-      Win(p);
+      p.Win();
       p.Tap("style[6]");
       p.Wait(1);
       Assert.Equal("Advertisement", Application.loadedLevelName);
@@ -384,11 +384,11 @@ public class JobTests {
       p.Tap("style[0]");
       p.Tap("style[2]");
       p.Tap("style[3]");
-      Reveal(p);
-      string bank = SaveData.current.bank, guess = Guess();
+      p.Reveal();
+      string bank = SaveData.current.bank, guess = Play.Guess();
       p.Restart();
       p.Tap("style[0]");
-      Assert.True(SaveData.coins == 150 && SaveData.current.bank == bank && Guess() == guess);
+      Assert.True(SaveData.coins == 150 && SaveData.current.bank == bank && Play.Guess() == guess);
       Assert.True(p.Shows("style[5]") && p.Shows("tex[10]") && p.Shows("tex[5]"));
     }
   }
@@ -417,11 +417,11 @@ public class JobTests {
     using (Play p = new Play(Level(0, 1000) + NO_OFFER)) {
       p.Tap("style[0]");
       p.Tap("style[2]");
-      Win(p);
+      p.Win();
       p.Tap("style[6]");
       p.Wait(1);
       p.Tap("style[3]");
-      Win(p);
+      p.Win();
       p.Tap("style[6]");
       p.Wait(1);
       p.Tap("style[0]");
@@ -443,32 +443,12 @@ public class JobTests {
     }
   }
   
-  public static void Reveal(Play p, int times = 1) {
-    for (int i = 0; i < times; i++) { p.Tap(p.Find("").rect); }
-  }
-  
-  /// <summary>
-  /// Fills the empty answer slots with the right letters and lets the win play out.
-  /// </summary>
-  public static void Win(Play p) {
-    string answer = Challenge.current.answer.ToUpper().Replace(" ", string.Empty);
-    string guess = Guess();
-    for (int i = 0; i < answer.Length; i++) {
-      if (i >= guess.Length || guess[i] == ' ') { p.Spell(answer.Substring(i, 1)); }
-    }
-    p.Wait(8);
-  }
-  
-  public static string Picture() {
-    return GameObject.Find("Effects Camera").GetComponent<Main>().plane.GetComponent<MeshRenderer>().material.mainTexture.name;
-  }
-  
   /// <summary>
   /// Whether the effect of the level shows the picture plain.
   /// </summary>
   private static bool Plain() {
-    Main main = GameObject.Find("Effects Camera").GetComponent<Main>();
-    GameObject[] planes = Private<GameObject[]>(main, "planes");
+    Main main = Play.Effects();
+    GameObject[] planes = Play.Private<GameObject[]>(main, "planes");
     switch (Challenge.current.fx) {
       case FX.FISHEYE:
         Fisheye f = main.GetComponent<Fisheye>();
@@ -483,16 +463,8 @@ public class JobTests {
         Quaternion plain = Quaternion.Euler(90, 180, 0);
         return planes.All(g => g.transform.rotation.x == plain.x && g.transform.rotation.z == plain.z);
       default:
-        Vector3[] proper = Private<Vector3[]>(main, "proper_positions");
+        Vector3[] proper = Play.Private<Vector3[]>(main, "proper_positions");
         return Enumerable.Range(0, planes.Length).All(k => (Vector2) planes[k].transform.position == (Vector2) proper[k]);
     }
-  }
-  
-  private static T Private<T>(Main main, string field) {
-    return (T) typeof(Main).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(main);
-  }
-  
-  public static string Guess() {
-    return Private<string>(GameObject.Find("Effects Camera").GetComponent<Main>(), "_guess");
   }
 }

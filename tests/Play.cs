@@ -110,6 +110,41 @@ public class Play : IDisposable {
     }
   }
   
+  public void Reveal(int times = 1) {
+    for (int i = 0; i < times; i++) { Tap(Find("").rect); }
+  }
+  
+  /// <summary>
+  /// Fills the empty answer slots with the right letters and lets the win play out.
+  /// </summary>
+  public void Win() {
+    string answer = Challenge.current.answer.ToUpper().Replace(" ", string.Empty);
+    string guess = Guess();
+    for (int i = 0; i < answer.Length; i++) {
+      if (i >= guess.Length || guess[i] == ' ') { Spell(answer.Substring(i, 1)); }
+    }
+    Wait(8);
+  }
+  
+  public static Main Effects() {
+    return GameObject.Find("Effects Camera").GetComponent<Main>();
+  }
+  
+  public static string Guess() {
+    return Private<string>(Effects(), "_guess");
+  }
+  
+  /// <summary>
+  /// A field the script keeps to itself.
+  /// </summary>
+  public static T Private<T>(Main main, string field) {
+    return (T) typeof(Main).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(main);
+  }
+  
+  public string Picture() {
+    return Effects().plane.GetComponent<MeshRenderer>().material.mainTexture.name;
+  }
+  
   public List<string> Opened() {
     return output.FindAll(l => l.StartsWith("Opened URL "));
   }

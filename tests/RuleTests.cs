@@ -75,7 +75,7 @@ public class RuleTests {
   public void AWinEarnsCoinsByRevealsUsedTimesTheMultiplier(int step, int coins) {
     using (Play p = new Play("i L 0\ni S " + step + "\ni C 0\nf V 1\ni TRIPLE_COINS 1\n" + NO_OFFER)) {
       p.Tap("style[0]");
-      JobTests.Win(p);
+      p.Win();
       Assert.True(p.Shows("\"" + coins * 3 + "\""));
       p.Tap("style[6]");
       Assert.Equal(coins * 3, SaveData.coins);

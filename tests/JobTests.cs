@@ -327,6 +327,7 @@ public class JobTests {
       p.Tap("style[0]");
       for (int i = 0; i < 4; i++) {
         Assert.False(Popup.open);
+        p.Reveal(i % 2);
         p.Win();
         p.Tap("style[6]");
         p.Wait(1);

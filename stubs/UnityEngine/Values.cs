@@ -167,7 +167,7 @@ namespace UnityEngine {
     public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
     
     /// <summary>max is included.</summary>
-    public static float Range(float min, float max) { return min + (float) generator.NextDouble() * (max - min); }
+    public static float Range(float min, float max) { return min + generator.Next(0, (1 << 24) + 1) / (float) (1 << 24) * (max - min); }
   }
   
   public class RectOffset {

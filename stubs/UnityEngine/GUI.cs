@@ -70,7 +70,7 @@ namespace UnityEngine {
     }
     
     public static void Label(Rect position, string text, GUIStyle style) {
-      if (Event.current.type == EventType.Repaint) { Record("label", "\"" + text + "\"", position); }
+      if (Event.current.type == EventType.Repaint) { Record("label", Name(text, style), position); }
     }
     
     public static void DrawTexture(Rect position, Texture image) {

@@ -1239,7 +1239,7 @@ public class Main : MonoBehaviour
 			do {
 				idx   = UnityEngine.Random.Range(0, array_size);
 			} while(HOTween.IsTweening(planes[idx].transform));
-		} while(tries++ < lessthans[SaveData.current.step] && flipped[idx]);
+		} while(tries++ < lessthans[rvlcount] && flipped[idx]);
 		Vector3 euler = planes[idx].transform.eulerAngles;
 		euler.z 	  = Mathf.Round(euler.z + 180) % 360;
 		HOTween.To(planes[idx].transform, UnityEngine.Random.Range(1.4f, 2f), new TweenParms().Prop("rotation", Quaternion.Euler(euler)).Ease(flipped[idx] ? EaseType.EaseOutElastic : EaseType.EaseInExpo));

@@ -392,6 +392,14 @@ public class JobTests {
       Assert.True(SaveData.coins == 150 && SaveData.current.bank == bank && Play.Guess() == guess);
       Assert.True(p.Shows("style[5]") && p.Shows("tex[10]") && p.Shows("tex[5]"));
     }
+    using (Play p = new Play(Level(2) + NO_OFFER)) {
+      p.Tap("style[0]");
+      p.Reveal(4);
+      p.Restart();
+      p.Tap("style[0]");
+      p.Wait(2);
+      Assert.Equal(4, SaveData.current.step);
+    }
   }
   
   [Fact]

@@ -397,8 +397,8 @@ public class JobTests {
       p.Reveal(4);
       p.Restart();
       p.Tap("style[0]");
-      p.Wait(2);
-      Assert.Equal(4, SaveData.current.step);
+      p.Wait(3);
+      Assert.True(Plain());
     }
   }
   

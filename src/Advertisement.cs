@@ -118,7 +118,7 @@ public class Advertisement : MonoBehaviour
         }
         else if (Input.touchCount > 0 && on_gui != OnGUI_Board)
         {
-            Vector2 tap_p = new Vector2(Input.mousePosition.x, h - Input.mousePosition.y);
+            Vector2 tap_p = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
 
             if (Input.GetMouseButtonDown(0) && (rect[0].Contains(tap_p) || rect_dl_now.Contains(tap_p)))
             {
@@ -146,7 +146,7 @@ public class Advertisement : MonoBehaviour
             {
                 GUI.DrawTexture(rect_dl_now, sty_dl_now.active.background, ScaleMode.StretchToFill);
             }
-            else if (GUI.Button(rect_dl_now, string.Empty, sty_dl_now))
+            else if (GUI.Button(rect_dl_now, string.Empty, sty_dl_now) && Input.touchCount == 0)
             {
                 Application.OpenURL(urls[_idx]);
             }

@@ -196,8 +196,8 @@ public class Title : MonoBehaviour {
       Vector2 mxy = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
       
       if (Input.GetMouseButtonDown(0)) {
-        if (Store.offer > 1 && rect[REC.COIN].Contains(mxy)) { btn_sel = REC.COIN; }
-        else if (Store.offer <= 1 && rect[REC.COIL].Contains(mxy)) { btn_sel = REC.COIL; }
+        if (Store.offer >= 4 && rect[REC.COIN].Contains(mxy)) { btn_sel = REC.COIN; }
+        else if (Store.offer < 4 && rect[REC.COIL].Contains(mxy)) { btn_sel = REC.COIL; }
         else if (rect[REC.INFH].Contains(mxy)) { btn_sel = REC.INFH; }
         else if (rect[REC.TROP].Contains(mxy)) { btn_sel = REC.TROP; }
       }

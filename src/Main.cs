@@ -451,7 +451,7 @@ public class Main : MonoBehaviour
 			break_idx 			= words[0].Length + (words[0].Length <= words[2].Length ? words[1].Length + 1 : 0);
 			first_length = words[0].Length == break_idx ? break_idx : words[0].Length + words[1].Length + 1;
 			second_line_offset  	   = words[0].Length == break_idx ? 2 : 1;
-			max_length 		    = Mathf.Min(words[0].Length + words[1].Length, words[1].Length + words[2].Length);
+			max_length 		    = Mathf.Max(Mathf.Min(words[0].Length + words[1].Length, words[1].Length + words[2].Length), Mathf.Max(words[0].Length, words[2].Length));
 		} else if(word_count == 2){
 			max_length = Mathf.Max(words[0].Length, words[1].Length);
 			first_length = words[0].Length;
@@ -1250,7 +1250,7 @@ public class Main : MonoBehaviour
 	void Continue_Billboard() {
 		for(int i = 0;i < 3;i++) {
 			int idx;
-			do { idx = UnityEngine.Random.Range(0, array_size); } while(HOTween.IsTweening(planes[idx].transform) && !flipped[idx]);
+			do { idx = UnityEngine.Random.Range(0, array_size); } while(HOTween.IsTweening(planes[idx].transform) || !flipped[idx]);
 			HOTween.To(planes[idx].transform, UnityEngine.Random.Range(1.4f, 2f), new TweenParms().Prop("rotation", Quaternion.Euler(90, 180, 0)).Ease(EaseType.EaseOutElastic));
 			flipped[idx]  = false;
 		}

@@ -122,7 +122,7 @@ public class Advertisement : MonoBehaviour
 
             if (Input.GetMouseButtonDown(0) && (rect[0].Contains(tap_p) || rect_dl_now.Contains(tap_p)))
             {
-                dl_sel = true;
+                dl_sel = dl_down = true;
             }
             else if (dl_sel && Input.GetMouseButton(0))
             {

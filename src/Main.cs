@@ -125,7 +125,7 @@ public class Main : MonoBehaviour
 	public bool success {
 		set {
 			if(value) {
-				if(Challenge.current.fx != 2 && Challenge.current.fx != 3) {
+				if(Challenge.current.fx != FX.SPRITEMAP && Challenge.current.fx != FX.SCATTER) {
 					HOTween.Kill();
 				}
 				fin();
@@ -229,9 +229,9 @@ public class Main : MonoBehaviour
 	private static int run = 0;
 
 	void Start () {
-		if(run >= 4 && !SaveData.rated && !mentioned && SaveData.current.level > 10 && SaveData.mode == 0) {
+		if(run >= 4 && !SaveData.rated && !mentioned && SaveData.current.level > 10 && SaveData.mode == MODE.REGULAR) {
 			mentioned = true;
-			Popup.Open(1);
+			Popup.Open(Popup.RATE);
 		}
 
 		w = Screen.width;
@@ -244,34 +244,34 @@ public class Main : MonoBehaviour
 		plane.GetComponent<Renderer>().material.mainTexture = challenge_tex = Resources.Load(MODE.prefix[SaveData.mode] + Challenge.current.answer) as Texture2D;
 
 		switch(ID) {
-			case 0:
+			case FX.FISHEYE:
 				Start_Fisheye();
 			break;
-			case 1:
+			case FX.VORTEX:
 				Start_Vortex();
 			break;
-			case 2:
+			case FX.SPRITEMAP:
 				Start_Spritemap();
 			break;
-			case 3:
+			case FX.SCATTER:
 				Start_Scatter();
 			break;
-			case 4:
+			case FX.CLOSEUP:
 				Start_Closeup();
 			break;
-			case 5:
+			case FX.STRIPES:
 				Start_Stripes();
 			break;
-			case 6:
+			case FX.MAGNIFY:
 				Start_Magnify();
 			break;
-			case 7:
+			case FX.WIGGLE:
 				Start_Wiggle();
 			break;
-			case 8:
+			case FX.TWIRL:
 				Start_Twirl();
 			break;
-			case 9:
+			case FX.BILLBOARD:
 				Start_Billboard();
 			break;
 		}
@@ -364,23 +364,23 @@ public class Main : MonoBehaviour
 			midp[MID.COIN] = Fonts.GetMidpoint(ref rect[REC.COIN]);
 			top_h = h * 0.048f;
 			top_w = top_h * 3.3695652f;
-			rect[26]       = rect[REC.COIN] = new Rect(w * .98f - top_w, h * .016f, top_w, top_h);
+			rect[REC.COIL]       = rect[REC.COIN] = new Rect(w * .98f - top_w, h * .016f, top_w, top_h);
 			midp[MID.COIN] = Fonts.GetMidpoint(ref rect[REC.COIN]);
-			rect[26].x    -= rect[26].width * 0.24107143f;
-			rect[26].width*= 1.2410715f;
-			midp[MID.COIL] = Fonts.GetMidpoint(ref rect[26]);
-			rect[27]       = rect[REC.COIN];
-			rect[27].x    += rect[27].width * .475f;
-			rect[27].width*= 0.6f;
-			midp[MID.COIT] = Fonts.GetMidpoint(ref rect[27]);
+			rect[REC.COIL].x    -= rect[REC.COIL].width * 0.24107143f;
+			rect[REC.COIL].width*= 1.2410715f;
+			midp[MID.COIL] = Fonts.GetMidpoint(ref rect[REC.COIL]);
+			rect[REC.COIT]       = rect[REC.COIN];
+			rect[REC.COIT].x    += rect[REC.COIT].width * .475f;
+			rect[REC.COIT].width*= 0.6f;
+			midp[MID.COIT] = Fonts.GetMidpoint(ref rect[REC.COIT]);
 
 			top_w 		   = w * .88f; top_h = top_w * .74506281f;
 			rect[REC.FRM]  = new Rect(w * .06f, h * .09f, top_w, top_h);
 			top_h 		   = h * .0575f;
 			float total    = top_h * 8.44403f; 
-			rect[25]	   = rect[REC.BOMB] = rect[REC.HINT] = new Rect((w - total) * .5f, rect[REC.FRM].y + rect[REC.FRM].height * 1.025f, top_h * 2.7238805f, top_h);
+			rect[REC.SHARE]	   = rect[REC.BOMB] = rect[REC.HINT] = new Rect((w - total) * .5f, rect[REC.FRM].y + rect[REC.FRM].height * 1.025f, top_h * 2.7238805f, top_h);
 			rect[REC.BOMB].x += rect[REC.HINT].width * 1.05f;
-			rect[25].x 	   += rect[REC.HINT].width * 2.1f;
+			rect[REC.SHARE].x 	   += rect[REC.HINT].width * 2.1f;
 
 			top_h = rect[REC.TOP].height;
 			top_w = top_h * 1.825f;
@@ -405,20 +405,20 @@ public class Main : MonoBehaviour
 			rect[REC.CONT] = new Rect(w * .325f, h * .8f, top_w, top_w * .42913386f);
 			midp[MID.CONT]  = new Vector2(w * .5f, h * .9f);
 			rect[REC.CONT].y= h * .98f - rect[REC.CONT].height;
-			rect[23]	   = rect[REC.CONT];
+			rect[REC.CONTN]	   = rect[REC.CONT];
 			rect[REC.CONT].x= w * .975f - rect[REC.CONT].width;
 			top_w 		   = rect[REC.CONT].width * .8f;
 			top_h 		   = top_w * .41902313f;
-			rect[24]	   = new Rect(w * .3f, h - top_h * 1.4f, top_w, top_h);
+			rect[REC.BUYNOW]	   = new Rect(w * .3f, h - top_h * 1.4f, top_w, top_h);
 			top_w		   = w * .575f;
 			top_h 		   = top_w * .5340254f;
-			rect[22]	   = new Rect(w * .025f, h - top_h * 1.1f, top_w, top_h);
-			rect[29]	   = new Rect(w * .45f, h - top_h * 1.025f, rect[REC.CONT].width * .21453287f, rect[REC.CONT].width * .1384083f);
-			rect[28]	   = new Rect(w * .15f, h - top_h * 0.8f, rect[REC.CONT].width * .3200692f, rect[REC.CONT].width * .21107267f);
-			rect[30]	   = rect[24];
-			rect[30].x    += rect[30].width * COIN_SPACING;
-			rect[30].width*= .8f;
-			rect[30].y    -= rect[30].height * .8f;
+			rect[REC.CALLOUT]	   = new Rect(w * .025f, h - top_h * 1.1f, top_w, top_h);
+			rect[REC.CANU]	   = new Rect(w * .45f, h - top_h * 1.025f, rect[REC.CONT].width * .21453287f, rect[REC.CONT].width * .1384083f);
+			rect[REC.CAMU]	   = new Rect(w * .15f, h - top_h * 0.8f, rect[REC.CONT].width * .3200692f, rect[REC.CONT].width * .21107267f);
+			rect[REC.TIME]	   = rect[REC.BUYNOW];
+			rect[REC.TIME].x    += rect[REC.TIME].width * COIN_SPACING;
+			rect[REC.TIME].width*= .8f;
+			rect[REC.TIME].y    -= rect[REC.TIME].height * .8f;
 			top_w 		   = w * .12f;
 			rect[REC.WMU]= new Rect(w * .85f, h * .75f, top_w, top_w * .5208333f);
 			top_h = h * .0825f;
@@ -426,16 +426,16 @@ public class Main : MonoBehaviour
 				top_h 	  *= .95f;
 			rect[REC.QUES_AREA]= new Rect(0, h * .82f, w, h * .18f);
 			top_w 		   = top_h * 0.9302326f;
-			rect[31]	   = new Rect((w - top_h * 7f + top_h - top_w) * .5f, h * .82f, top_w, top_h);
-			midp[MID.QUES00]= Fonts.GetMidpoint(ref rect[31]);
+			rect[REC.QUES00]	   = new Rect((w - top_h * 7f + top_h - top_w) * .5f, h * .82f, top_w, top_h);
+			midp[MID.QUES00]= Fonts.GetMidpoint(ref rect[REC.QUES00]);
 			for(int k = 1;k < letters.Length;k++) {
-				rect[31 + k] = rect[31 + k - 1];
-				rect[31 + k].x 	 += rect[31].height;
+				rect[REC.QUES00 + k] = rect[REC.QUES00 + k - 1];
+				rect[REC.QUES00 + k].x 	 += rect[REC.QUES00].height;
 				if(k == 7) {
-					rect[31 + k].x = rect[31].x;
-					rect[31 + k].y += rect[31].height * 1.1f;
+					rect[REC.QUES00 + k].x = rect[REC.QUES00].x;
+					rect[REC.QUES00 + k].y += rect[REC.QUES00].height * 1.1f;
 				}
-				midp[MID.QUES00 + k] = Fonts.GetMidpoint(ref rect[31 + k]);
+				midp[MID.QUES00 + k] = Fonts.GetMidpoint(ref rect[REC.QUES00 + k]);
 			}
 		}
 		words 			 = entry.Split(' ');
@@ -462,7 +462,7 @@ public class Main : MonoBehaviour
 		}
 
 		float space = rect[REC.HINT].y + rect[REC.HINT].height + h * .01f;
-		float usable = h * .98f - space - rect[31].height * 2.1f;
+		float usable = h * .98f - space - rect[REC.QUES00].height * 2.1f;
 		float height 		  = usable * (max_length > 7 ? .4f : .5f);
 		float width_cond 	  = w / (max_length > 9 ? max_length + 2 : 10);
 		if(height > width_cond) {
@@ -482,10 +482,10 @@ public class Main : MonoBehaviour
 		chkansw = chkques = inansw = inques = false;
 
 		GetComponent<Camera>().aspect     		     = IMAGE_HEIGHT_RATIO;
-		if(new int[] {2, 3, 5, 4, 9, 6, 7}.Contains(ID)) {
+		if(new int[] {FX.SPRITEMAP, FX.SCATTER, FX.STRIPES, FX.CLOSEUP, FX.BILLBOARD, FX.MAGNIFY, FX.WIGGLE}.Contains(ID)) {
 			transform.position 		 = new Vector3(0, 0, -100);
 			transform.rotation 		 = Quaternion.Euler(0, 0, 0);
-		} else if(new int[] {8, 0, 1}.Contains(ID)) {
+		} else if(new int[] {FX.TWIRL, FX.FISHEYE, FX.VORTEX}.Contains(ID)) {
 			transform.position 		 = new Vector3(0, 0, 0);
 			transform.rotation 		 = Quaternion.Euler(0, 0, 0);
 		}
@@ -509,7 +509,7 @@ public class Main : MonoBehaviour
 		if(Input.GetMouseButtonUp(0)) { btn_sel = btn_down = -1; chkansw = chkques = inansw = inques = false; }
 		if(Input.GetMouseButtonUp(0) && btn_over >= REC.QUES00) {
 			bool filled = false;
-			Letter l = letters[btn_over - 31];
+			Letter l = letters[btn_over - REC.QUES00];
 			if(l.used == -1 && !l.trash) {
 				for(int i = 0;i < guess.Length;i++) {
 					if(guess[i].Equals(' ')) {
@@ -617,8 +617,8 @@ public class Main : MonoBehaviour
 				GUI.DrawTexture(rect[REC.TOP], Const.px_tex, ScaleMode.StretchToFill);
 				GUI.color = Const.white;
 				GUI.DrawTexture(rect[REC.FRM], tex[TEX.FRM], ScaleMode.StretchToFill);
-				GUI.DrawTexture(rect[REC.RVL], tex[btn_down == 8 ? 8 : 7], ScaleMode.ScaleToFit);
-				GUI.DrawTexture(rect[btn_down == 8 ? REC.MULD : REC.MUL], tex[TEX.MUL + (4 - SaveData.current.step)], ScaleMode.ScaleToFit);
+				GUI.DrawTexture(rect[REC.RVL], tex[btn_down == REC.FRM ? TEX.RVD : TEX.RVL], ScaleMode.ScaleToFit);
+				GUI.DrawTexture(rect[btn_down == REC.FRM ? REC.MULD : REC.MUL], tex[TEX.MUL + (4 - SaveData.current.step)], ScaleMode.ScaleToFit);
 				Fonts.Draw(ref rect[REC.CAT], ref midp[MID.CAT], Fonts.serif_center, Challenge.current.category);
 			}
 			if(InGameButton(ref rect[REC.FRM], Const.no_style)) {
@@ -637,7 +637,7 @@ public class Main : MonoBehaviour
 			} else if(InGameButton(ref rect[REC.BOMB], style[STY.BOMB])) {
 				Bomb();
 			}
-			if(InGameButton(ref rect[25], style[STY.SHARE])) {
+			if(InGameButton(ref rect[REC.SHARE], style[STY.SHARE])) {
 				Sharer.Open();
 			}
 			if(draw) {
@@ -726,7 +726,7 @@ public class Main : MonoBehaviour
 					GUI.DrawTexture(rect[REC.CAMU], tex[TEX.DOU + SaveData.multi], ScaleMode.StretchToFill);
 					GUI.DrawTexture(rect[REC.CANU], tex[16 + SaveData.multi], ScaleMode.StretchToFill);
 					if(Store.IsOpen()) {
-						GUI.Box(rect[24], string.Empty, style[8]);
+						GUI.Box(rect[REC.BUYNOW], string.Empty, style[STY.BUYNOW]);
 					} else if(GUI.Button(rect[REC.BUYNOW], string.Empty, style[STY.BUYNOW])) {
 						switch(SaveData.multi) {
 							case 1:
@@ -742,25 +742,25 @@ public class Main : MonoBehaviour
 					}
 				} else if(salecallout) {
 					switch(Store.offer) {
-						case 0:
+						case OFF.INTR:
 							GUI.DrawTexture(rect[REC.CALLOUT], tex[TEX.INT], ScaleMode.StretchToFill);
 						break;
-						case 1:
+						case OFF.QUAD:
 							GUI.DrawTexture(rect[REC.CALLOUT], tex[TEX.QUA], ScaleMode.StretchToFill);
 						break;
-						case 2:
+						case OFF.SK16:
 							GUI.DrawTexture(rect[REC.CALLOUT], tex[TEX.S16], ScaleMode.StretchToFill);
 						break;
-						case 3:
+						case OFF.C400:
 							GUI.DrawTexture(rect[REC.CALLOUT], tex[TEX.C40], ScaleMode.StretchToFill); 
 						break;
 					}
 					if(Store.offer < 4) {
-						Fonts.Draw(ref rect[30], Fonts.serif_center, Store.time_left);
+						Fonts.Draw(ref rect[REC.TIME], Fonts.serif_center, Store.time_left);
 						GUI.matrix = Const.identity;
-						GUIUtility.ScaleAroundPivot(common_v3, midp[3]);
+						GUIUtility.ScaleAroundPivot(common_v3, midp[MID.CONT]);
 						if(Store.IsOpen()) {
-							GUI.Box(rect[24], string.Empty, style[8]);
+							GUI.Box(rect[REC.BUYNOW], string.Empty, style[STY.BUYNOW]);
 						} else if(GUI.Button(rect[REC.BUYNOW], string.Empty, style[STY.BUYNOW])) {
 							Store.PurchaseOffer();
 						}
@@ -768,7 +768,7 @@ public class Main : MonoBehaviour
 				} else if(noadcallout) {
 					GUI.DrawTexture(rect[REC.CALLOUT], tex[TEX.REM], ScaleMode.StretchToFill); 
 					if(Store.IsOpen()) {
-						GUI.Box(rect[24], string.Empty, style[8]);
+						GUI.Box(rect[REC.BUYNOW], string.Empty, style[STY.BUYNOW]);
 					} else if(GUI.Button(rect[REC.BUYNOW], string.Empty, style[STY.BUYNOW])) {
 						Store.PurchaseNoAds();
 					}
@@ -794,18 +794,18 @@ public class Main : MonoBehaviour
 				Store.Open(false);
 			}
 			if(draw) {
-				GUI.DrawTexture(rect[REC.COIL], btn_down == 3 || btn_down == 26 ? style[STY.COIL].active.background : style[STY.COIL].normal.background, ScaleMode.StretchToFill);
-				Fonts.Draw(ref rect[REC.COIL], ref midp[MID.COIL], btn_down == 3 || btn_down == 26 ? Fonts.coil_d : Fonts.coil, (SaveData.coins + (cashed ? 0 : coins_animated)).ToString());
+				GUI.DrawTexture(rect[REC.COIL], btn_down == REC.COIN || btn_down == REC.COIL ? style[STY.COIL].active.background : style[STY.COIL].normal.background, ScaleMode.StretchToFill);
+				Fonts.Draw(ref rect[REC.COIL], ref midp[MID.COIL], btn_down == REC.COIN || btn_down == REC.COIL ? Fonts.coil_d : Fonts.coil, (SaveData.coins + (cashed ? 0 : coins_animated)).ToString());
 				GUIUtility.ScaleAroundPivot(new Vector2(.7f, .7f), midp[MID.COIT]);
-				Fonts.Draw(ref rect[REC.COIT], ref midp[MID.COIT], btn_down == 3 || btn_down == 26 ? Fonts.coit_d : Fonts.coit, Store.time_left);
+				Fonts.Draw(ref rect[REC.COIT], ref midp[MID.COIT], btn_down == REC.COIN || btn_down == REC.COIL ? Fonts.coit_d : Fonts.coit, Store.time_left);
 			}
 		} else {
 			if(GUI.Button(rect[REC.COIN], string.Empty, Const.no_style) && !Popup.open && !Sharer.open && !SkipStore.open) {
 				Store.Open(false);
 			}
 			if(draw) {
-				GUI.DrawTexture(rect[REC.COIN], btn_down == 3 ? style[STY.COIN].active.background : style[STY.COIN].normal.background, ScaleMode.StretchToFill);
-				Fonts.Draw(ref rect[REC.COIN], ref midp[MID.COIN], btn_down == 3 ? Fonts.coin_d : Fonts.coin, (SaveData.coins + (cashed ? 0 : coins_animated)).ToString());
+				GUI.DrawTexture(rect[REC.COIN], btn_down == REC.COIN ? style[STY.COIN].active.background : style[STY.COIN].normal.background, ScaleMode.StretchToFill);
+				Fonts.Draw(ref rect[REC.COIN], ref midp[MID.COIN], btn_down == REC.COIN ? Fonts.coin_d : Fonts.coin, (SaveData.coins + (cashed ? 0 : coins_animated)).ToString());
 			}
 		}
 		if(draw) {
@@ -1411,7 +1411,7 @@ public class Main : MonoBehaviour
 	}
 
 	private bool Hint(int offset = 0) {
-		if(SaveData.coins < 50) {
+		if(SaveData.coins < Const.HINT_COST) {
 			Store.Open(true);
 			return false;
 		}
@@ -1454,8 +1454,8 @@ public class Main : MonoBehaviour
 			}
 		}
 		SaveData.total_hints++;
-		SaveData.coins  -= 50;
-		if(SaveData.coins < 50 && Store.offer >= 4) {
+		SaveData.coins  -= Const.HINT_COST;
+		if(SaveData.coins < Const.HINT_COST && Store.offer >= 4) {
 			if(PlayerPrefs.HasKey("COIN_TIME")) {
 				PlayerPrefs.DeleteKey("COIN_TIME");
 			}
@@ -1464,7 +1464,7 @@ public class Main : MonoBehaviour
 		return true;
 	}
 	private bool Bomb() {
-		if(SaveData.coins < 200) {
+		if(SaveData.coins < Const.BOMB_COST) {
 			Store.Open(true);
 			return false;
 		}
@@ -1485,8 +1485,8 @@ public class Main : MonoBehaviour
 		} while((--trash_left) != 0);
 		SaveData.total_bombs++;
 		SaveData.current.Trashed();
-		SaveData.coins  -= 200;
-		if(SaveData.coins < 50 && Store.offer >= 4) {
+		SaveData.coins  -= Const.BOMB_COST;
+		if(SaveData.coins < Const.HINT_COST && Store.offer >= 4) {
 			if(PlayerPrefs.HasKey("COIN_TIME")) {
 				PlayerPrefs.DeleteKey("COIN_TIME");
 			}
@@ -1500,7 +1500,7 @@ public class Main : MonoBehaviour
 		if(rvlcount >= 4) {
 			if(increment) {
 				if(SaveData.skips > 0) {
-					Popup.Open(0);
+					Popup.Open(Popup.SKIP);
 				} else {
 					SkipStore.Open();
 				}
@@ -1513,7 +1513,7 @@ public class Main : MonoBehaviour
 			SaveData.current.step++;
 		}
 		if((++rvlcount) == 4) {
-			if(ID != 3 && ID != 2) {
+			if(ID != FX.SCATTER && ID != FX.SPRITEMAP) {
 				HOTween.Kill();
 			}
 			fin();

@@ -954,7 +954,7 @@ public class Main : MonoBehaviour
 		fin 								 = Finish_Spritemap;
 		plane.active 						 = false;
 		float x 					 = 1f/ROWS;
-		float y 					 = 1f/ROWS * IMAGE_HEIGHT_RATIO;
+		float scale_x 					 = 1f/ROWS * IMAGE_HEIGHT_RATIO;
 
 		float scale_y = 1f/COLS;
 
@@ -963,9 +963,9 @@ public class Main : MonoBehaviour
 		planes = new GameObject[array_size];
 
 		Quaternion rot				  = Quaternion.Euler(90, 180, 0);
-		GameObject rep				  = GetReplicatePlane(ref y, ref scale_y); 
+		GameObject rep				  = GetReplicatePlane(ref scale_x, ref scale_y); 
 		Vector2 cur 				  = new Vector2(rep.transform.localScale.x * ROWS, rep.transform.localScale.z * COLS);
-		common_v2 					  = new Vector2(5 * y * (ROWS - 1), 5 * scale_y * (COLS - 1));
+		common_v2 					  = new Vector2(5 * scale_x * (ROWS - 1), 5 * scale_y * (COLS - 1));
 		for(int i = 0;i < COLS;i++) {
 			for(int j = 0;j < ROWS;j++) {
 				proper_positions[j * ROWS + i] = new Vector3(i * cur.x - common_v2.x, j * cur.y - common_v2.y, 0);
@@ -1011,9 +1011,9 @@ public class Main : MonoBehaviour
 				Prop("position", proper_positions[random_frames[idx1]] + back));
 		HOTween.To(planes[idx1].transform, .6f, new TweenParms().
 				Prop("position", proper_positions[random_frames[idx]] + back));
-		int var 							   			= random_frames[idx];
+		int frame 							   			= random_frames[idx];
 		random_frames[idx]						   		= random_frames[idx1];
-		random_frames[idx1] 							= var;
+		random_frames[idx1] 							= frame;
 		return .25f;
 	}
 
@@ -1056,9 +1056,9 @@ public class Main : MonoBehaviour
 		planes[swap_idx].transform.position  += back;
 		HOTween.To(planes[curr_idx].transform, 0.6f, new TweenParms().Prop("position", proper_positions[curr_idx] + back).Delay(UnityEngine.Random.Range(0f, .25f)));
 		HOTween.To(planes[swap_idx].transform, .6f, new TweenParms().Prop("position", proper_positions[random_frames[curr_idx]] + back).Delay(UnityEngine.Random.Range(0f, .25f)));
-		int var 		= random_frames[curr_idx];
+		int frame 		= random_frames[curr_idx];
 		random_frames[curr_idx] = random_frames[swap_idx];
-		random_frames[swap_idx] = var;
+		random_frames[swap_idx] = frame;
 		return true;
 	}
 
@@ -1157,24 +1157,24 @@ public class Main : MonoBehaviour
 		conf 					 = Continue_Stripes;
 		fin 					 = Finish_Stripes;
 		plane.active 			 = false;
-		float elm 				 = IMAGE_HEIGHT_RATIO;
-		float elm2 				 = .05f;
+		float scale_x 				 = IMAGE_HEIGHT_RATIO;
+		float scale_y 				 = .05f;
 		array_size 				 = COLS * 2;
 		planes = new GameObject[array_size];
 
 		Quaternion rot	 = Quaternion.Euler(90, 180, 0);
 
-		GameObject rep	 = GetReplicatePlane(ref elm, ref elm2);
+		GameObject rep	 = GetReplicatePlane(ref scale_x, ref scale_y);
 
-		float start		 = (array_size * .5f) * elm2 * 10 - elm2 * 5;
+		float start		 = (array_size * .5f) * scale_y * 10 - scale_y * 5;
 		GameObject set   = GetMatSetPlane(rep);
 
 		for(int i = 0;i < array_size;i++) {
-			GameObject plane = (GameObject) Instantiate(set, new Vector3(UnityEngine.Random.Range(-1f, 1f) * w, i * elm2 * 10 - start, 0), rot);
+			GameObject plane = (GameObject) Instantiate(set, new Vector3(UnityEngine.Random.Range(-1f, 1f) * w, i * scale_y * 10 - start, 0), rot);
 			plane.SetActive(true);
 			Material mat 	 = plane.GetComponent<MeshRenderer>().material;
-			mat.SetTextureOffset("_MainTex", new Vector2(0, i * elm2));
-			mat.mainTextureScale = new Vector2(1, elm2);
+			mat.SetTextureOffset("_MainTex", new Vector2(0, i * scale_y));
+			mat.mainTextureScale = new Vector2(1, scale_y);
 			planes[i] 			 = plane;
 			HOTween.To(plane.transform, 1f, new TweenParms().Prop("position", new Vector3(0, plane.transform.position.y, 0)).Delay(UnityEngine.Random.Range(0f, 2f)).Loops(-1, LoopType.Yoyo).Ease(EaseType.EaseInOutQuad));
 		}
@@ -1204,25 +1204,25 @@ public class Main : MonoBehaviour
 		conf 					 = Continue_Billboard;
 		fin 					 = Finish_Billboard;
 		plane.active 			 = false;
-		float elm 				 = 1;
-		float elm2 				 = .08236196f;
+		float scale_y 				 = 1;
+		float scale_x 				 = .08236196f;
 		array_size = COLS * 2;
 		planes = new GameObject[array_size];
 		flipped				 = new bool[array_size];
 
 		Quaternion rot	 = Quaternion.Euler(90, 180, 0);
 
-		GameObject rep	 = GetReplicatePlane(ref elm2, ref elm);
+		GameObject rep	 = GetReplicatePlane(ref scale_x, ref scale_y);
 
-		float start		 = (array_size * .5f) * elm2 * COLS - elm2 * ROWS * .5f;
+		float start		 = (array_size * .5f) * scale_x * COLS - scale_x * ROWS * .5f;
 		GameObject set   = GetMatSetPlane(rep);
 
 		for(int i = 0;i < array_size;i++) {
-			GameObject plane = (GameObject) Instantiate(set, new Vector3(i * elm2 * COLS - start, 0, 0), rot);
+			GameObject plane = (GameObject) Instantiate(set, new Vector3(i * scale_x * COLS - start, 0, 0), rot);
 			plane.SetActive(true);
 			Material mat 	 = plane.GetComponent<MeshRenderer>().material;
-			mat.SetTextureOffset("_MainTex", new Vector2(i * elm2/IMAGE_HEIGHT_RATIO, 0));
-			mat.mainTextureScale = new Vector2(elm2/IMAGE_HEIGHT_RATIO, 1);
+			mat.SetTextureOffset("_MainTex", new Vector2(i * scale_x/IMAGE_HEIGHT_RATIO, 0));
+			mat.mainTextureScale = new Vector2(scale_x/IMAGE_HEIGHT_RATIO, 1);
 			if(UnityEngine.Random.Range(0, 10) < 9) {
 				flipped[i] 			 = true;
 				plane.transform.Rotate(0, 0, 180);

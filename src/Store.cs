@@ -14,15 +14,15 @@ public class Store : MonoBehaviour, IStoreListener
 	public static bool restoring = false;
 
 	private static string[] messages = new string[] {"You need coins! Want to buy more?", "Do you want to buy coins?"};
-	public static int offer = 4;
+	public static int offer = OFF.EANI;
 	private static int dow = -1;
 	private static int sel = -1;
-	private static int[] buttons = new int[] {1, 2, 3, 4, 5, 7, 6, 9, 10};
+	private static int[] buttons = new int[] {REC.OFFE, REC.CO, REC.CO + 1, REC.CO + 2, REC.CO + 3, REC.DOUB, REC.BOAR, REC._NOC, REC.REST};
 
 	private static string[] productIdentifiers = new string[] {"small", "medium", "large", "largest", "doubler", "tripler", "quadrupler", "skips", "intro", "quadoffer", "noads", "skips12", "skips16", "coinoffer4000"};
 	private static int[] skipnumbers = new int[] {4, 12, 16};
 	private static string[] multis = new string[] {"DOUBLE_", "TRIPLE_", "QUADRUPLE_"};
-	private static bool refactored = false;
+	private static bool iap_started = false;
 	
 	
 	private static class REC
@@ -142,15 +142,15 @@ public class Store : MonoBehaviour, IStoreListener
 		float board_height = board_width * 1.3345389f;
 
 
-		Rect board = rect[13] = new Rect(w * 0.05f, (h - board_height) * 0.5f, board_width, board_height);
-		rect[13].height *= 0.05425936f;
+		Rect board = rect[REC.BATO] = new Rect(w * 0.05f, (h - board_height) * 0.5f, board_width, board_height);
+		rect[REC.BATO].height *= 0.05425936f;
 
-		rect[14] = rect[13];
-		rect[14].y = board.y + board.height - rect[13].height;
+		rect[REC.BABO] = rect[REC.BATO];
+		rect[REC.BABO].y = board.y + board.height - rect[REC.BATO].height;
 
-		midp[2] = Fonts.GetMidpoint(ref rect[14]);
+		midp[MID.BABO] = Fonts.GetMidpoint(ref rect[REC.BABO]);
 
-		rect[15] = new Rect(board.x, rect[13].y + rect[13].height, board.width, board.height * 0.8914813f + 2);
+		rect[REC.BABG] = new Rect(board.x, rect[REC.BATO].y + rect[REC.BATO].height, board.width, board.height * 0.8914813f + 2);
 
 		rect[REC.TITL] = new Rect(board.x + board.width * 0.1f, board.y + board.height * 0.055f, board.width * 0.8f, board.width * 0.23783784f);
 
@@ -174,8 +174,8 @@ public class Store : MonoBehaviour, IStoreListener
 		rect[REC._NOC] = rect[REC.__NO];
 		rect[REC._NOC].x = board.x + (board.width - rect[REC.__NO].width) * 0.5f;
 
-		board_width = rect[REC.__NO].width * 0.56166416f;
-		rect[REC.REST] = new Rect(board.x + board.width * 0.89f - board_width, rect[REC.__NO].y, board_width, rect[REC.__NO].height);
+		float rest_width = rect[REC.__NO].width * 0.56166416f;
+		rect[REC.REST] = new Rect(board.x + board.width * 0.89f - rest_width, rect[REC.__NO].y, rest_width, rect[REC.__NO].height);
 
 		tex = new Texture2D[] {
 			Resources.Load("Store/Offer_Intro") as Texture2D, Resources.Load("Store/400") as Texture2D,
@@ -211,13 +211,13 @@ public class Store : MonoBehaviour, IStoreListener
 		
 		switch (offer)
 		{
-			case 0:	OfferButton(TEX.INTR); break;
-			case 1: OfferButton(TEX.OFQU); break;
-			case 2: OfferButton(TEX.OFSK); break;
-			case 3: OfferButton(TEX.OFCO); break;
-			case 4: if (Button(REC.OFFE,TEX.ADAN)) { Advertisement.LoadAd(0); } break;
-			case 5: if (Button(REC.OFFE, TEX.ADFX)) { Advertisement.LoadAd(4); } break;
-			case 6: if (Button(REC.OFFE, TEX.NOAD)) { PurchaseNoAds(); } break;
+			case OFF.INTR:	OfferButton(TEX.INTR); break;
+			case OFF.QUAD: OfferButton(TEX.OFQU); break;
+			case OFF.SK16: OfferButton(TEX.OFSK); break;
+			case OFF.C400: OfferButton(TEX.OFCO); break;
+			case OFF.EANI: if (Button(REC.OFFE,TEX.ADAN)) { Advertisement.LoadAd(0); } break;
+			case OFF.EIFX: if (Button(REC.OFFE, TEX.ADFX)) { Advertisement.LoadAd(4); } break;
+			case OFF.NOAD: if (Button(REC.OFFE, TEX.NOAD)) { PurchaseNoAds(); } break;
 		}
 
 		for (int i = 0; i < 4; i++)
@@ -246,9 +246,8 @@ public class Store : MonoBehaviour, IStoreListener
 		}
 		
 
-		int index = REC._NOC;
-		GUI.DrawTexture (rect [index], tex [dow == index ? TEX.NODW : TEX.__NO], ScaleMode.StretchToFill);
-		if (GUI.Button (rect [index], "", Const.no_style)) {Close();}
+		GUI.DrawTexture (rect [REC._NOC], tex [dow == REC._NOC ? TEX.NODW : TEX.__NO], ScaleMode.StretchToFill);
+		if (GUI.Button (rect [REC._NOC], "", Const.no_style)) {Close();}
 
 		DrawTitle(tex[TEX.TITL]);
 
@@ -264,7 +263,7 @@ public class Store : MonoBehaviour, IStoreListener
 
 	public static void DrawBackground(Vector2 scale)
 	{
-		DrawBackground(scale, rect[13], rect[14], rect[15], midp[2]);
+		DrawBackground(scale, rect[REC.BATO], rect[REC.BABO], rect[REC.BABG], midp[MID.BABO]);
 	}
 
 	public static void DrawBackground(Vector2 scale, Rect r1, Rect r2, Rect r3, Vector2 mid)
@@ -360,10 +359,10 @@ public class Store : MonoBehaviour, IStoreListener
 	{
 		switch (offer)
 		{
-			case 0: Purchase(GiveIntro, 8); break;
-			case 1: multiidx = 2; Purchase(GiveQuadOffer, 9); break;
-			case 2: skipidx = 2; Purchase(GiveSkips, 12); break;
-			case 3: coinidx = 5; Purchase(GiveCoins, 13); break;
+			case OFF.INTR: Purchase(GiveIntro, 8); break;
+			case OFF.QUAD: multiidx = 2; Purchase(GiveQuadOffer, 9); break;
+			case OFF.SK16: skipidx = 2; Purchase(GiveSkips, 12); break;
+			case OFF.C400: coinidx = 5; Purchase(GiveCoins, 13); break;
 		}
 	}
 
@@ -372,7 +371,7 @@ public class Store : MonoBehaviour, IStoreListener
 		if (skipidx > 0)
 		{
 			RemoveAds();
-			if (skipidx == 2) {entity.StopCoroutine("TimeSkip"); offer = 4; PlayerPrefs.SetInt("SKIP_TIME", 120);}
+			if (skipidx == 2) {entity.StopCoroutine("TimeSkip"); offer = OFF.EANI; PlayerPrefs.SetInt("SKIP_TIME", 120);}
 		}
 
 		SaveData.skips += skipnumbers[skipidx];
@@ -387,7 +386,7 @@ public class Store : MonoBehaviour, IStoreListener
 		if (coinidx == 5)
 		{
 			entity.StopCoroutine("TimeCoin");
-			offer = 5;
+			offer = OFF.EIFX;
 			PlayerPrefs.SetInt("COIN_TIME", 120);
 			SaveData.skips += 8;
 			PlayerPrefs.Save();
@@ -415,7 +414,7 @@ public class Store : MonoBehaviour, IStoreListener
 	private static void GiveIntro()
 	{
 		entity.StopCoroutine("TimeIntro");
-		offer = 4;
+		offer = OFF.EANI;
 		SaveData.hasintro = true;
 		PlayerPrefs.SetInt("INTRO_TIME", 600);
 		SaveData.skips += 4;
@@ -431,7 +430,7 @@ public class Store : MonoBehaviour, IStoreListener
 	private static void GiveQuadOffer()
 	{
 		entity.StopCoroutine("TimeQuad");
-		offer = 5;
+		offer = OFF.EIFX;
 		PlayerPrefs.SetInt("QUAD_TIME", 300);
 		multiidx = 2;
 		GiveMulti();
@@ -466,12 +465,12 @@ public class Store : MonoBehaviour, IStoreListener
 		if (Application.loadedLevelName.Equals("Effects")) {Main.ClearButtonsStatic();}
 		if (offer >= 4)
 		{
-			offer = SaveData.noads ? 4 + Random.Range(0,2) : 4 + Random.Range(0,3);
+			offer = SaveData.noads ? OFF.EANI + Random.Range(0,2) : OFF.EANI + Random.Range(0,3);
 		}
 		else
 		{
 			rect[REC.TIME] = rect[REC.OFFE];
-			rect[REC.TIME].y += offer == 1 ? rect[REC.TIME].height * 0.2f : offer == 3 ? rect[REC.TIME].height * 0.22f : rect[REC.TIME].height * 0.3f;
+			rect[REC.TIME].y += offer == OFF.QUAD ? rect[REC.TIME].height * 0.2f : offer == OFF.C400 ? rect[REC.TIME].height * 0.22f : rect[REC.TIME].height * 0.3f;
 			rect[REC.TIME].height *= 0.1f;
 		}
 
@@ -530,7 +529,7 @@ public class Store : MonoBehaviour, IStoreListener
 
 	private IEnumerator TimeIntro()
 	{
-		offer = 0;
+		offer = OFF.INTR;
 		offertime = PlayerPrefs.HasKey("INTRO_TIME") ? PlayerPrefs.GetInt("INTRO_TIME") : 0;
 
 		time_left = SecondsToReadableTime(offertime, 10);
@@ -542,12 +541,12 @@ public class Store : MonoBehaviour, IStoreListener
 
 			time_left = SecondsToReadableTime(offertime, 10);
 		}
-		offer = 4;
+		offer = OFF.EANI;
 	}
 
 	private IEnumerator TimeQuad()
 	{
-		offer = 1;
+		offer = OFF.QUAD;
 		offertime = PlayerPrefs.HasKey("QUAD_TIME") ? PlayerPrefs.GetInt("QUAD_TIME") : 0;
 
 		time_left = SecondsToReadableTime(offertime, 5);
@@ -561,12 +560,12 @@ public class Store : MonoBehaviour, IStoreListener
 			time_left = SecondsToReadableTime(offertime, 5);
 		}
 
-		offer = 5;
+		offer = OFF.EIFX;
 	}
 
 	private IEnumerator TimeSkip()
 	{
-		offer = 2;
+		offer = OFF.SK16;
 		offertime = PlayerPrefs.HasKey("SKIP_TIME") ? PlayerPrefs.GetInt("SKIP_TIME") : 0;
 
 		time_left = SecondsToReadableTime(offertime, 2);
@@ -578,12 +577,12 @@ public class Store : MonoBehaviour, IStoreListener
 
 			time_left = SecondsToReadableTime(offertime, 2);
 		}
-		offer = 5;
+		offer = OFF.EIFX;
 	}
 
 	private IEnumerator TimeCoin()
 	{
-		offer = 3;
+		offer = OFF.C400;
 		offertime = PlayerPrefs.HasKey("COIN_TIME") ? PlayerPrefs.GetInt("COIN_TIME") : 0;
 
 		time_left = SecondsToReadableTime(offertime, 2);
@@ -595,7 +594,7 @@ public class Store : MonoBehaviour, IStoreListener
 			
 			time_left = SecondsToReadableTime(offertime, 2);
 		}
-		offer = 5;
+		offer = OFF.EIFX;
 	}
 	
 	public static float BannerOffset()
@@ -605,20 +604,17 @@ public class Store : MonoBehaviour, IStoreListener
 
 	void InitializeUnityIAP()
 	{
-		if (!refactored)
+		if (!iap_started)
 		{
-			refactored = true;
+			iap_started = true;
 		}
 
 		ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
 
-		int i = 0;
 		foreach (string productIdentifier in productIdentifiers)
 		{
-			string str = productIdentifier;
-			str = str.Substring(str.LastIndexOf('.') + 1);
-			bool condition = consumables.Contains(str);
-			builder.AddProduct(productIdentifier, condition ? ProductType.Consumable : ProductType.NonConsumable);
+			string str = productIdentifier.Substring(productIdentifier.LastIndexOf('.') + 1);
+			builder.AddProduct(productIdentifier, consumables.Contains(str) ? ProductType.Consumable : ProductType.NonConsumable);
 		}
 		
 		UnityPurchasing.Initialize(this, builder);

@@ -66,14 +66,14 @@ public class SkipStore : MonoBehaviour
         // Background rect
         float width = Screen.width;
         float height = width * 0.56371844f;
-        float delta = Screen.height - Store.BannerOffset();
-        float width144 = width * 0.9f;
+        float h = Screen.height - Store.BannerOffset();
+        float board_width = width * 0.9f;
 
-        Rect scr = rect[3] = new Rect(width * 0.05f, (delta - height) * 0.5f, width144, height);
-        rect[3].height			= width144		* 1.3345389f	* 0.05425936f;
+        Rect scr = rect[REC.BATO] = new Rect(width * 0.05f, (h - height) * 0.5f, board_width, height);
+        rect[REC.BATO].height			= board_width		* 1.3345389f	* 0.05425936f;
 
-        rect[4] = rect[3];
-        rect[4].y				= scr.y + scr.height - rect[3].height;
+        rect[REC.BABO] = rect[REC.BATO];
+        rect[REC.BABO].y				= scr.y + scr.height - rect[REC.BATO].height;
 
         midp		= new Vector2[3];
         midp[MID.BABO]			= Fonts.GetMidpoint(ref rect[REC.BABO]);
@@ -84,8 +84,8 @@ public class SkipStore : MonoBehaviour
         midp[MID.BACK]			= Fonts.GetMidpoint(ref scr);
 
         // Back button
-        width144				= height		* 3.378788f		* 0.25f;
-        rect[REC.__NO]			= new Rect((width - width144)		* 0.5f, rect[REC.BATO].y + height - (width144 * 0.325f), width144, width144 * 0.23625557f);
+        float no_width			= height		* 3.378788f		* 0.25f;
+        rect[REC.__NO]			= new Rect((width - no_width)		* 0.5f, rect[REC.BATO].y + height - (no_width * 0.325f), no_width, no_width * 0.23625557f);
 
         // Title
         rect[REC.TITL]			= new Rect(scr.x + scr.width * 0.025f, scr.y + scr.height * 0.05f, scr.width * 0.95f, scr.width * 0.111950204f);
@@ -125,14 +125,14 @@ public class SkipStore : MonoBehaviour
 
         GUI.matrix = Matrix4x4.identity;
 
-        Store.DrawBackground(entity.scale, rect[3], rect[4], rect[5], midp[MID.BABO]);
+        Store.DrawBackground(entity.scale, rect[REC.BATO], rect[REC.BABO], rect[REC.BABG], midp[MID.BABO]);
 
         if (open)
         {
             Popup.CheckButtons(ref rect, ref buttons, ref sel, ref dow);
         }
 
-        for (int i = 0; i < (Store.offer == 2 ? 3 : 2); ++i)
+        for (int i = 0; i < (Store.offer == OFF.SK16 ? 3 : 2); ++i)
         {
             if (SkipButton(i))
             {
@@ -146,7 +146,7 @@ public class SkipStore : MonoBehaviour
         }
 
         // Draw sale
-        if (Store.offer == 2)
+        if (Store.offer == OFF.SK16)
         {
             GUI.DrawTexture(rect[REC.SALE], tex[TEX.SALE]);
             GUIUtility.ScaleAroundPivot(new Vector2(.85f, .85f), midp[MID.TIME]);
@@ -170,7 +170,7 @@ public class SkipStore : MonoBehaviour
     private static int	dow = -1, sel = -1;
     static bool			SkipButton(int i)
     {
-        int idx = (Store.offer == 2 ? REC.ITM1 : REC.ALT1) + i;
+        int idx = (Store.offer == OFF.SK16 ? REC.ITM1 : REC.ALT1) + i;
         if (dow == idx)
         {
             GUI.color = new Color(.8f, .8f, .8f, 1f);
@@ -189,7 +189,7 @@ public class SkipStore : MonoBehaviour
 
 		open = true;
 		HOTween.Kill(entity);
-        buttons = Store.offer == 2 ? new int[] { REC.ITM1, REC.ITM2, REC.ITM3, REC.__NO } : new int[] { REC.ALT1, REC.ALT2, REC.__NO };
+        buttons = Store.offer == OFF.SK16 ? new int[] { REC.ITM1, REC.ITM2, REC.ITM3, REC.__NO } : new int[] { REC.ALT1, REC.ALT2, REC.__NO };
 
 		entity.scale = Vector2.zero;
 		HOTween.To(entity, 0.6f, new TweenParms().Prop("scale", Vector2.one).Ease(EaseType.EaseOutElastic));

@@ -56,7 +56,7 @@ public class Popup : MonoBehaviour {
 
 	private static int dow = -1;
 	private static int sel = -1;
-	private static int[] buttons = new int[] { 4, 5 };
+	private static int[] buttons = new int[] { REC.YES, REC._NO };
 
 	private static Popup entity;
 	private static Holoville.HOTween.Core.TweenDelegate.TweenCallback s;
@@ -74,12 +74,12 @@ public class Popup : MonoBehaviour {
 			Resources.Load("Popup/Title_Reset") as Texture2D
 		};
 
-		float x = Screen.width;
-		float w = x * 0.56371844f;
+		float width = Screen.width;
+		float height = width * 0.56371844f;
 		float h = Screen.height - Store.BannerOffset();
 
-		float main_w = x * 0.9f;
-		Rect box = new Rect(x * 0.05f, (h - w) * 0.5f, main_w, w);
+		float main_w = width * 0.9f;
+		Rect box = new Rect(width * 0.05f, (h - height) * 0.5f, main_w, height);
 		rect[REC.BTO] = box;
 		rect[REC.BTO].height = main_w * 1.3345389f * 0.05425936f;
 		rect[REC.BBO] = rect[REC.BTO];
@@ -92,27 +92,27 @@ public class Popup : MonoBehaviour {
 		rect[REC.TXT] = box;
 		rect[REC.TXT].height *= 0.75f;
 
-		float seed = w / 8f;
-		float seed2 = seed * 7.8311687f;
+		float title_h = height / 8f;
+		float title_w = title_h * 7.8311687f;
 
-		rect[REC.TRA] = rect[REC.TRE] = rect[REC.TSK] = new Rect(rect[REC.BTO].x + (rect[REC.BTO].width - seed2) * 0.5f, rect[REC.BTO].y + w * 0.08f, seed2, seed);
-		rect[REC.TRA].width = seed * 1432f / 200f;
+		rect[REC.TRA] = rect[REC.TRE] = rect[REC.TSK] = new Rect(rect[REC.BTO].x + (rect[REC.BTO].width - title_w) * 0.5f, rect[REC.BTO].y + height * 0.08f, title_w, title_h);
+		rect[REC.TRA].width = title_h * 1432f / 200f;
 		rect[REC.TRA].x = rect[REC.BTO].x + (rect[REC.BTO].width - rect[REC.TRA].width) * 0.5f;
-		rect[REC.TRE].width = seed * 10.506494f;
+		rect[REC.TRE].width = title_h * 10.506494f;
 		rect[REC.TRE].x = rect[REC.BTO].x + (rect[REC.BTO].width - rect[REC.TRE].width) * 0.5f;
 
-		seed = w * 3.378788f * 0.25f;
-		rect[REC._OK] = new Rect((x - seed) * 0.5f, rect[REC.BTO].y + w * 0.7f, seed, w * 0.25f);
-		Rect existing_image = rect[REC._OK];
-		existing_image.height = w * 21f / 100f;
-		existing_image.width = existing_image.height * 150f / 55f;
-		rect[REC.YES] = rect[REC._NO] = existing_image;
+		float ok_width = height * 3.378788f * 0.25f;
+		rect[REC._OK] = new Rect((width - ok_width) * 0.5f, rect[REC.BTO].y + height * 0.7f, ok_width, height * 0.25f);
+		Rect yes_no = rect[REC._OK];
+		yes_no.height = height * 21f / 100f;
+		yes_no.width = yes_no.height * 150f / 55f;
+		rect[REC.YES] = rect[REC._NO] = yes_no;
 		rect[REC._NO].x = rect[REC.BTO].x + rect[REC.BTO].width * 0.05f;
-		rect[REC.YES].x = rect[REC.BTO].x + rect[REC.BTO].width * 0.95f - existing_image.width;
+		rect[REC.YES].x = rect[REC.BTO].x + rect[REC.BTO].width * 0.95f - yes_no.width;
 
 		rect[REC.__X] = rect[REC.TXT];
 		rect[REC.__X].height *= 0.6f;
-		rect[REC.__X].y += w * 0.325f;
+		rect[REC.__X].y += height * 0.325f;
 		rect[REC.__X].width *= 0.15f;
 		rect[REC.__X].x += rect[REC.TXT].width * 0.175f;
 
@@ -224,7 +224,7 @@ public class Popup : MonoBehaviour {
 			Application.OpenURL("http://www.amazon.com/gp/mas/dl/android?p=com.PelmeBex.EyeKnowLogos");
 			break;
 		case Popup.RESET:
-			SaveData.data[0].level = 0;
+			SaveData.data[MODE.REGULAR].level = 0;
 			Application.LoadLevel("Title");
 			break;
 		}
@@ -253,7 +253,7 @@ public class Popup : MonoBehaviour {
 					}
 				}
 			} else {
-				_dow = (_sel >= 0 && sel < _rect.Length && _rect[_sel].Contains(vv)) ? _sel : -1;
+				_dow = (_sel >= 0 && _sel < _rect.Length && _rect[_sel].Contains(vv)) ? _sel : -1;
 			}
 		} else {
 			_sel = _dow = -1;

@@ -110,7 +110,7 @@ public class Fonts {
     
     // Text is scaled so an 80px glyph fills 8.25% of screen height. For example, at 1920px high,
     // 1920*0.0825/80 = 1.98.
-    float r = (float) Screen.height * 0.0825f / FONT_DEFAULT_HEIGHT;
+    float r = Screen.height * 0.0825f / FONT_DEFAULT_HEIGHT;
     ratio = new Vector2(r, r);
   }
   

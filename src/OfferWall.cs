@@ -56,7 +56,7 @@ public class OfferWall : MonoBehaviour {
 	private static float w, h;
 	private static int dow = -1;
 	private static int sel = -1;
-	private static int[] buttons = new int[] { 2, 3, 16, 17, 18, 19 };
+	private static int[] buttons = new int[] { REC.HOM, REC.STA, REC.ANI, REC.QUO, REC.EFX, REC.RUS };
 	
 	void Start() {
 		rect = new Rect[20];

@@ -19,6 +19,6 @@ public class Const
 	public const int HINT_COST = 50;
 	public const int BOMB_COST = 200;
 
-	public readonly static int[] COINS_PER_MULTI = {20,10,5,3, 1, 0};
+	public readonly static int[] COINS_PER_STEP = {20,10,5,3, 1, 0};
 	public const int LEVELS_PER_UNLOCK = 60;
 }

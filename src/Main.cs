@@ -167,7 +167,7 @@ public class Main : MonoBehaviour
 					break;
 				}
 
-				coins_earned 				 = Const.COINS_PER_MULTI[SaveData.current.step];
+				coins_earned 				 = Const.COINS_PER_STEP[SaveData.current.step];
 				if(skip) {
 					int r 					 = UnityEngine.Random.Range(0, 8);
 					win_tex 				 = Resources.Load("Skip/Skip_" + "0" + r) as Texture2D;

@@ -189,8 +189,8 @@ public class Advertisement : MonoBehaviour
 
         float height = h * 0.2f;
         float width = height * 2.3255813f;
-        float cancel_y = (rect[1].y - (rect[4].y + rect[4].height) - height) * 0.5f;
-        rect[6] = new Rect((w - width) * 0.5f, (rect[4].y + rect[4].height) + cancel_y, width, h * 0.2f);
+        float gap_y = (rect[1].y - (rect[4].y + rect[4].height) - height) * 0.5f;
+        rect[6] = new Rect((w - width) * 0.5f, (rect[4].y + rect[4].height) + gap_y, width, h * 0.2f);
         rect[7] = new Rect(0, 0.25f, 1, 0.43f);
 
         mid_p = new Vector2[1];

@@ -1,8 +1,5 @@
 namespace ChartboostSDK
 {
-	/// <summary>
-	/// Values are fixed explicitly and start at 1.
-	/// </summary>
 	public enum CBLevelType {
 		
 		HIGHEST_LEVEL_REACHED = 1,
@@ -18,9 +15,6 @@ namespace ChartboostSDK
 	}
 	
 	public enum CBStatusBarBehavior {
-        /// <summary>
-        /// Unnumbered, so these count from zero.
-        /// </summary>
         Ignore,
 		RespectButtons,
 		Respect,

@@ -397,7 +397,7 @@ public class Main : MonoBehaviour
 			rect[REC.MULD].y += h * .005f;
 			rect[REC.BACK] = new Rect((w - Screen.height) * .5f, 0, Screen.height, Screen.height);
 			top_w = w * .6f; top_h = top_w * .5f;
-			rect[REC.WIN] = new Rect(w * COIN_SPACING, h * .05f, top_w, top_h);
+			rect[REC.WIN] = new Rect(w * .2f, h * .05f, top_w, top_h);
 			midp[MID.WIN] = Fonts.GetMidpoint(ref rect[REC.WIN]);
 			rect[REC.MES]  = new Rect(w * -.2f, rect[REC.IMG].y + rect[REC.IMG].height + h * .05f, w * 1.4f, h * .35f);
 			midp[MID.MES]  = Fonts.GetMidpoint(ref rect[REC.MES]);
@@ -416,7 +416,7 @@ public class Main : MonoBehaviour
 			rect[REC.CANU]	   = new Rect(w * .45f, h - top_h * 1.025f, rect[REC.CONT].width * .21453287f, rect[REC.CONT].width * .1384083f);
 			rect[REC.CAMU]	   = new Rect(w * .15f, h - top_h * 0.8f, rect[REC.CONT].width * .3200692f, rect[REC.CONT].width * .21107267f);
 			rect[REC.TIME]	   = rect[REC.BUYNOW];
-			rect[REC.TIME].x    += rect[REC.TIME].width * COIN_SPACING;
+			rect[REC.TIME].x    += rect[REC.TIME].width * .2f;
 			rect[REC.TIME].width*= .8f;
 			rect[REC.TIME].y    -= rect[REC.TIME].height * .8f;
 			top_w 		   = w * .12f;
@@ -693,7 +693,7 @@ public class Main : MonoBehaviour
 							int q = btn_over - REC.QUES00;
 							if(letters[q].used == -1) {
 								if(!SaveData.current.trashed || !letters[q].trash) {
-									GUI.color = new Color(1, 1, 1, COIN_SPACING);
+									GUI.color = new Color(1, 1, 1, .2f);
 									GUIUtility.ScaleAroundPivot(first_word_ratio, Fonts.GetMidpoint(ref others));
 									GUI.Label(Fonts.AdjustRect(ref others, ref first_word_ratio), new string(letters[q].c, 1), Fonts.sans_white);
 									GUI.matrix = Const.identity;

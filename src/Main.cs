@@ -205,7 +205,7 @@ public class Main : MonoBehaviour
 				}
 
 				if(!win_message.Contains('\n')) {
-					salecallout = Store.offer < 4 && SaveData.current.level % 4 == 0;
+					salecallout = Store.offer < OFF.EANI && SaveData.current.level % 4 == 0;
 					if(!salecallout) {
 						doublerad = coins_earned == 20 && SaveData.multi < 4;
 						if(!doublerad) {
@@ -755,7 +755,7 @@ public class Main : MonoBehaviour
 							GUI.DrawTexture(rect[REC.CALLOUT], tex[TEX.C40], ScaleMode.StretchToFill); 
 						break;
 					}
-					if(Store.offer < 4) {
+					if(Store.offer < OFF.EANI) {
 						Fonts.Draw(ref rect[REC.TIME], Fonts.serif_center, Store.time_left);
 						GUI.matrix = Const.identity;
 						GUIUtility.ScaleAroundPivot(common_v3, midp[MID.CONT]);
@@ -789,7 +789,7 @@ public class Main : MonoBehaviour
 				GUI.color = Const.white;
 			}
 		}
-		if(Store.offer < 4) {
+		if(Store.offer < OFF.EANI) {
 			if(GUI.Button(rect[REC.COIL], string.Empty, Const.no_style) && !Popup.open && !Sharer.open && !SkipStore.open) {
 				Store.Open(false);
 			}
@@ -1455,7 +1455,7 @@ public class Main : MonoBehaviour
 		}
 		SaveData.total_hints++;
 		SaveData.coins  -= Const.HINT_COST;
-		if(SaveData.coins < Const.HINT_COST && Store.offer >= 4) {
+		if(SaveData.coins < Const.HINT_COST && Store.offer >= OFF.EANI) {
 			if(PlayerPrefs.HasKey("COIN_TIME")) {
 				PlayerPrefs.DeleteKey("COIN_TIME");
 			}
@@ -1486,7 +1486,7 @@ public class Main : MonoBehaviour
 		SaveData.total_bombs++;
 		SaveData.current.Trashed();
 		SaveData.coins  -= Const.BOMB_COST;
-		if(SaveData.coins < Const.HINT_COST && Store.offer >= 4) {
+		if(SaveData.coins < Const.HINT_COST && Store.offer >= OFF.EANI) {
 			if(PlayerPrefs.HasKey("COIN_TIME")) {
 				PlayerPrefs.DeleteKey("COIN_TIME");
 			}
@@ -1561,7 +1561,7 @@ public class Main : MonoBehaviour
 		GameObject.Find("Effects Camera").GetComponent<Main>().ClearButtons();
 	}
 	public void Skip(bool subtract = true) {
-		if(subtract && (--SaveData.skips) == 0 && Store.offer >= 4) {
+		if(subtract && (--SaveData.skips) == 0 && Store.offer >= OFF.EANI) {
 			if(PlayerPrefs.HasKey("SKIP_TIME")) {
 				PlayerPrefs.DeleteKey("SKIP_TIME");
 			}

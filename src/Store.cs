@@ -463,7 +463,7 @@ public class Store : MonoBehaviour, IStoreListener
 	public static void Open(bool out_of_coins = false)
 	{
 		if (Application.loadedLevelName.Equals("Effects")) {Main.ClearButtonsStatic();}
-		if (offer >= 4)
+		if (offer >= OFF.EANI)
 		{
 			offer = SaveData.noads ? OFF.EANI + Random.Range(0,2) : OFF.EANI + Random.Range(0,3);
 		}

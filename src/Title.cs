@@ -196,8 +196,8 @@ public class Title : MonoBehaviour {
       Vector2 mxy = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
       
       if (Input.GetMouseButtonDown(0)) {
-        if (Store.offer >= 4 && rect[REC.COIN].Contains(mxy)) { btn_sel = REC.COIN; }
-        else if (Store.offer < 4 && rect[REC.COIL].Contains(mxy)) { btn_sel = REC.COIL; }
+        if (Store.offer >= OFF.EANI && rect[REC.COIN].Contains(mxy)) { btn_sel = REC.COIN; }
+        else if (Store.offer < OFF.EANI && rect[REC.COIL].Contains(mxy)) { btn_sel = REC.COIL; }
         else if (rect[REC.INFH].Contains(mxy)) { btn_sel = REC.INFH; }
         else if (rect[REC.TROP].Contains(mxy)) { btn_sel = REC.TROP; }
       }
@@ -240,7 +240,7 @@ public class Title : MonoBehaviour {
       Application.LoadLevel("Tutorial");
     }
    
-    if (Store.offer < 4) {
+    if (Store.offer < OFF.EANI) {
       if (Button(ref rect[REC.COIL], style[STY.COIL])) {
         Store.Open(false);
       }
@@ -272,7 +272,7 @@ public class Title : MonoBehaviour {
     }
     #endregion
     
-    if (Store.offer < 4) {
+    if (Store.offer < OFF.EANI) {
       // pdeal drives the badge alpha. The colour is reset so later draws are not faded.
       GUI.color = new Color(1, 1, 1, pdeal);
       GUI.DrawTexture(rect[REC.DEAL], tex[TEX.DEAL]);

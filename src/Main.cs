@@ -354,8 +354,7 @@ public class Main : MonoBehaviour
 		if(rect == null) {
 			rect   = new Rect[45];
 			midp   = new Vector2[22];
-			float other = w * .84f / IMAGE_HEIGHT_RATIO;
-			rect[REC.IMG] = new Rect(w * 0.08f, h * 0.105f, w * 0.84f, other);
+			rect[REC.IMG] = new Rect(w * 0.08f, h * 0.105f, w * 0.84f, w * .84f / IMAGE_HEIGHT_RATIO);
 			Rect top  = rect[REC.TOP] = new Rect(0, 0, w, h * 0.08f);
 			rect[REC.HOME] = new Rect(top.width * 0.02f, top.height * 0.1f, top.height * 0.8f * 2.516129f, top.height * 0.8f);
 			float top_h = top.height * 0.6f;
